@@ -721,7 +721,8 @@ public class UgcEquipmentExporter : EditorWindow
 
         if (!string.IsNullOrEmpty(exportPath))
         {
-            System.Diagnostics.Process.Start(Path.GetDirectoryName(exportPath));
+            System.Diagnostics.Process.Start(
+                new System.Diagnostics.ProcessStartInfo(Path.GetDirectoryName(exportPath)) { UseShellExecute = true });
         }
     }
 
@@ -1980,7 +1981,11 @@ public class UgcEquipmentExporter : EditorWindow
 
             var mStream = new MemoryStream(toDecrypt64);
             var ctStream = new CryptoStream(mStream, decryptor, System.Security.Cryptography.CryptoStreamMode.Read);
-            ctStream.Read(outputBytes, 0, outputBytes.Length);
+            int total = 0, count;
+            while ((count = ctStream.Read(outputBytes, total, outputBytes.Length - total)) > 0)
+            {
+                total += count;
+            }
 
             var json = Encoding.UTF8.GetString(outputBytes);
             return JsonUtility.FromJson<PackageDataJson>(json);
