@@ -35,7 +35,9 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)original.Clone();
+            var clone = (T)original.Clone();
+            clone.name = original.name + "(Clone)";
+            return clone;
         }
 
         internal virtual void OnDestroyed()
@@ -185,9 +187,7 @@ namespace UnityEngine
 
         internal override Object Clone()
         {
-            var copy = Copy(null);
-            copy.name = name + "(Clone)";
-            return copy;
+            return Copy(null);
         }
 
         private GameObject Copy(Transform parent)
