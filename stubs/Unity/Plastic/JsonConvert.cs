@@ -1,4 +1,4 @@
-// Stand-in for the Newtonsoft.Json that Unity's editor ships as Unity.Plastic.Newtonsoft.Json: hands on to the package.
+// Stand-in for Unity's API: the editor's own copy of Newtonsoft.Json (Unity.Plastic.Newtonsoft.Json), handing on to the package.
 namespace Unity.Plastic.Newtonsoft.Json
 {
     public static class JsonConvert

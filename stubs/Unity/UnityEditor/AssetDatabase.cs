@@ -16,7 +16,6 @@ namespace UnityEditor
     [Flags]
     public enum ExportPackageOptions
     {
-        Default = 0,
         Recurse = 2
     }
 
@@ -134,32 +133,27 @@ namespace UnityEditor
 
     public enum ModelImporterAnimationType
     {
-        None,
-        Legacy
+        Legacy = 1
     }
 
     public enum ModelImporterAnimationCompression
     {
-        Off,
-        KeyframeReduction
+        KeyframeReduction = 1
     }
 
     public enum ModelImporterMaterialLocation
     {
-        External,
-        InPrefab
+        External = 0
     }
 
     public enum ModelImporterGenerateAnimations
     {
-        None,
-        InRoot
+        InRoot = 3
     }
 
     public enum ModelImporterNormals
     {
-        Import,
-        Calculate
+        Import = 0
     }
 
     public class ModelImporter : AssetImporter

@@ -53,6 +53,7 @@ namespace UnityEditor
             focusedWindow = this;
         }
 
+        // The loop's next pass draws the window again.
         public void Repaint()
         {
         }
@@ -182,8 +183,7 @@ namespace UnityEditor
 
     public enum DragAndDropVisualMode
     {
-        None,
-        Copy
+        Copy = 1
     }
 
     public static class DragAndDrop

@@ -117,8 +117,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public bool activeSelf => m_active;
-
         public bool activeInHierarchy => m_active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public static GameObject Find(string name)
@@ -308,7 +306,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public CameraClearFlags clearFlags { get; set; }
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 
         public Color backgroundColor { get; set; }
 
@@ -323,7 +321,7 @@ namespace UnityEngine
         // The blank renderer: no geometry is drawn, the target is cleared to the background colour.
         public void Render()
         {
-            if (targetTexture != null && clearFlags == CameraClearFlags.Color)
+            if (targetTexture != null)
             {
                 Array.Fill(targetTexture.pixels, backgroundColor);
             }
@@ -333,9 +331,7 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        Color = 2,
-        Depth = 3,
-        Nothing = 4
+        Color = 2
     }
 
     public enum DepthTextureMode
@@ -415,9 +411,7 @@ namespace UnityEngine
 
     public enum WrapMode
     {
-        Default = 0,
-        Once = 1,
-        Loop = 2
+        Default = 0
     }
 
     public class Animation : Behaviour, IEnumerable

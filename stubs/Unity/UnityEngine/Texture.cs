@@ -7,8 +7,7 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGBA32 = 4
     }
 
     public enum RenderTextureFormat
@@ -19,7 +18,6 @@ namespace UnityEngine
     public enum ScaleMode
     {
         StretchToFill,
-        ScaleAndCrop,
         ScaleToFit
     }
 
