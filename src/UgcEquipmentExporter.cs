@@ -642,7 +642,7 @@ public class UgcEquipmentExporter : EditorWindow
 
             using (var horizontalScope = new EditorGUILayout.HorizontalScope())
             {
-                if (GUILayout.Button("Save Metadata"))
+                if (GUILayout.Button("Save Metadata") && !string.IsNullOrEmpty(m_metadataTempPath))
                 {
                     SaveMetadata();
                     EditorUtility.DisplayDialog("Complete", "Metadata Saved.", "OK");
@@ -1521,13 +1521,19 @@ public class UgcEquipmentExporter : EditorWindow
             m_camera.transform.LookAt(m_bounds.center);
         }
 
-        m_renderTexture = new RenderTexture(THUMBNAIL_SIZE_L, THUMBNAIL_SIZE_L, 16, RenderTextureFormat.ARGB32)
-            { antiAliasing = 2 };
+        if (m_renderTexture == null)
+        {
+            m_renderTexture = new RenderTexture(THUMBNAIL_SIZE_L, THUMBNAIL_SIZE_L, 16, RenderTextureFormat.ARGB32)
+                { antiAliasing = 2 };
+        }
 
         m_camera.targetTexture = m_renderTexture;
 
-        m_tmpRenderTexture = new RenderTexture(THUMBNAIL_SIZE_L, THUMBNAIL_SIZE_L, 16, RenderTextureFormat.ARGB32)
-            { antiAliasing = 2 };
+        if (m_tmpRenderTexture == null)
+        {
+            m_tmpRenderTexture = new RenderTexture(THUMBNAIL_SIZE_L, THUMBNAIL_SIZE_L, 16, RenderTextureFormat.ARGB32)
+                { antiAliasing = 2 };
+        }
     }
 
     private void AttachEquipment(UgcEquipmentMetadata.EquipPoint slot, UgcEquipmentMetadata.WeaponTypes weaponType)
@@ -1658,6 +1664,11 @@ public class UgcEquipmentExporter : EditorWindow
     /// </summary>
     private Texture2D RenderPrefabPreview(int mode = 0)
     {
+        if (mode == 0 && m_previewTex != null)
+        {
+            DestroyImmediate(m_previewTex);
+        }
+
         if (m_prefab == null)
         {
             return null;
@@ -1699,6 +1710,11 @@ public class UgcEquipmentExporter : EditorWindow
     private void CapturePreview()
     {
         var captureTexture = RenderPrefabPreview(1);
+        if (captureTexture == null)
+        {
+            return;
+        }
+
         byte[] bytes = captureTexture.EncodeToPNG();
 
         DestroyImmediate(captureTexture);
@@ -1711,6 +1727,11 @@ public class UgcEquipmentExporter : EditorWindow
 
     private void ResetPreview()
     {
+        if (m_prefab == null)
+        {
+            return;
+        }
+
         m_controlObj.transform.position = new Vector3(m_bounds.center.x, m_bounds.center.y, -m_bounds.center.z);
         m_controlObj.transform.rotation = Quaternion.identity;
 
@@ -1753,6 +1774,11 @@ public class UgcEquipmentExporter : EditorWindow
             DestroyImmediate(m_tmpRenderTexture);
         }
 
+        if (m_previewTex != null)
+        {
+            DestroyImmediate(m_previewTex);
+        }
+
         for (int i = 0; i < m_previewPrefabs.Length; i++)
         {
             if (m_previewPrefabs[i] != null)
@@ -1776,7 +1802,7 @@ public class UgcEquipmentExporter : EditorWindow
     {
         m_forceRepaint = 2;
 
-        if (!enable
+        if (!enable || m_prefab == null
             || !(m_metadata.UGC_EQUIP_POINT1 == UgcEquipmentMetadata.EquipPoint.body
                  || m_metadata.UGC_EQUIP_POINT1 == UgcEquipmentMetadata.EquipPoint.leg))
         {
@@ -1987,7 +2013,7 @@ public class UgcEquipmentExporter : EditorWindow
                 total += count;
             }
 
-            var json = Encoding.UTF8.GetString(outputBytes);
+            var json = Encoding.UTF8.GetString(outputBytes, 0, total);
             return JsonUtility.FromJson<PackageDataJson>(json);
         }
     }

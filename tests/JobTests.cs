@@ -84,8 +84,14 @@ public class JobTests
         using var p = new Project();
         p.Model("Sword", "sword.fbx", "sword.png");
         Transform control = null;
-        var screen = p.Run(Project.MENU, "drop \"HERE\" Assets/Sword", "drag 8 0 90 0", () =>
+        Object[] shown = null;
+        var screen = p.Run(Project.MENU, "click \"Reset\"", "drop \"HERE\" Assets/Sword", () =>
         {
+            shown = Resources.FindObjectsOfTypeAll(typeof(Texture2D)).Where(t => t is Texture2D { name: "", width: 360 }).ToArray();
+            Assert.NotEmpty(shown);
+        }, "drag 8 0 90 0", () =>
+        {
+            Assert.All(shown, t => Assert.True(t == null));
             control = GameObject.Find("PrefabPreviewObject").transform;
             Assert.Equal(-1f, (control.rotation * Vector3.forward).x, 3);
         }, "drag 8 2 10 5", "scroll 8 5", () =>
@@ -98,6 +104,7 @@ public class JobTests
             Assert.Equal(0f, control.position.magnitude, 3);
             Assert.Equal(1f, control.rotation.w, 3);
         }, "toggle \"Glow Effect\"", "screen");
+        Assert.DoesNotContain("Exception", screen);
         Assert.Contains("toggle \"Glow Effect\" = off", screen);
     }
 
@@ -106,12 +113,14 @@ public class JobTests
     {
         using var p = new Project();
         p.Model("Shirt", "shirt.fbx", "shirt.png");
-        var screen = p.Run(Project.MENU, "drop \"HERE\" Assets/Shirt", "toggle \"Apply Pose\"", "screen",
+        var screen = p.Run(Project.MENU, "pick \"Equip Slot\" 3", "toggle \"Apply Pose\"", "toggle \"Apply Pose\"",
+            "drop \"HERE\" Assets/Shirt", "toggle \"Apply Pose\"", "screen",
             "pick \"Equip Slot\" 3", "toggle \"Apply Pose\"", () =>
             {
                 Assert.True(AnimationMode.InAnimationMode());
                 Assert.Equal("pc01_f_Pose_1", Project.Preview().GetComponent<Animation>().clip.name);
             }, "screen");
+        Assert.DoesNotContain("Exception", screen);
         Assert.Contains("toggle \"Apply Pose (BODY,LEG only)\" = off (disabled)", screen);
         Assert.Contains("toggle \"Apply Pose (BODY,LEG only)\" = on", screen);
     }
@@ -121,11 +130,13 @@ public class JobTests
     {
         using var p = new Project();
         p.Model("Sword", "sword.fbx", "sword.png");
-        var screen = p.Run(Project.MENU, "drop \"HERE\" Assets/Sword", "click \"Capture\"", "screen", () =>
+        var screen = p.Run(Project.MENU, "click \"Capture\"", "drop \"HERE\" Assets/Sword", "click \"Capture\"", "screen", () =>
         {
             var info = StbImageSharp.ImageInfo.FromStream(File.OpenRead("Assets/Sword/UgcEquipment.png")).Value;
             Assert.Equal((360, 360), (info.Width, info.Height));
-            Assert.Contains("[24] area \"\" = image UgcEquipment 360x360", p.Printed());
+            var printed = p.Printed();
+            Assert.DoesNotContain("Exception", printed);
+            Assert.Contains("[24] area \"\" = image UgcEquipment 360x360", printed);
         }, "click \"Clear\"", "screen");
         Assert.Contains("[24] area \"\" = image ThumbnailNone 4x4", screen);
     }
@@ -170,8 +181,10 @@ public class JobTests
     {
         using var p = new Project();
         p.Model("Sword", "sword.fbx", "sword.png");
-        var output = p.Run(Project.MENU, "drop \"HERE\" Assets/Sword", "type \"Name English\"  Blade ", "click \"Save Metadata\"");
-        Assert.Contains("Complete: Metadata Saved.", output);
+        var output = p.Run(Project.MENU, "click \"Save Metadata\"", "drop \"HERE\" Assets/Sword", "type \"Name English\"  Blade ",
+            "click \"Save Metadata\"");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Single(output.Split("Complete: Metadata Saved.").Skip(1));
         var json = File.ReadAllText("Assets/Sword/UgcEquipment.json");
         Assert.Contains("\"UGC_NAME_EN\": \"Blade\"", json);
         Assert.Contains("\"PLUGIN_VERSION\": \"1.0.2\"", json);
