@@ -82,7 +82,7 @@ public class UgcEquipmentExporter : EditorWindow
     private RenderTexture m_renderTexture = null;
     private RenderTexture m_tmpRenderTexture = null;
 
-    private const int CULLING_MASK = 0;
+    private const int PREVIEW_LAYER = 0;
 
     private string m_UgcExporterUserId;
     private const string USER_ID_KEY = "UgcExporterUserId";
@@ -1182,7 +1182,7 @@ public class UgcEquipmentExporter : EditorWindow
     string ExecuteExport()
     {
         string tempDirPath = Application.dataPath + "/../" + Path.GetRandomFileName();
-        string zipPath = Application.dataPath + "/../ZennenixMakerEquipment.zip";
+        string zipPath = Application.dataPath + "/../" + EXPORT_PACKAGE_NAME + ".zip";
 
         if (Directory.Exists(tempDirPath))
         {
@@ -1403,7 +1403,7 @@ public class UgcEquipmentExporter : EditorWindow
 
         if (m_controlObj == null)
         {
-            m_controlObj = new GameObject("PrefabPreviewObject");
+            m_controlObj = new GameObject(PREVIEW_OBJECT_NAME);
         }
 
         ResetBodyLeg();
@@ -1482,13 +1482,13 @@ public class UgcEquipmentExporter : EditorWindow
             var eTransform = m_previewModels[i].transform;
             m_previewPrefabs[i].transform.position = eTransform.position;
 
-            m_previewPrefabs[i].name = "PrefabPreviewObject" + i.ToString();
+            m_previewPrefabs[i].name = PREVIEW_OBJECT_NAME + i.ToString();
         }
 
         AttachEquipment(m_metadata.UGC_EQUIP_POINT1, m_metadata.UGC_WEAPON_TYPE);
 
         ResetPreview();
-        SetLayerRecursively(m_prefab, CULLING_MASK);
+        SetLayerRecursively(m_prefab, PREVIEW_LAYER);
     }
 
     private void SetPreviewCamera()
@@ -1500,7 +1500,7 @@ public class UgcEquipmentExporter : EditorWindow
 
         m_camera.clearFlags = CameraClearFlags.Color;
         m_camera.backgroundColor = Color.clear;
-        m_camera.cullingMask = 1 << 0;
+        m_camera.cullingMask = 1 << PREVIEW_LAYER;
         m_camera.fieldOfView = 30.0f;
         m_camera.transform.rotation = Quaternion.identity;
         m_camera.depthTextureMode = DepthTextureMode.Depth;
