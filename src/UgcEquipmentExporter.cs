@@ -1861,7 +1861,7 @@ public class UgcEquipmentExporter : EditorWindow
 
     private T UnformattedEnumPopup<T>(string label, T selectedEnum) where T : Enum
     {
-        string[] names = Enum.GetNames(typeof(T)).Select(Transform).ToArray();
+        string[] names = Enum.GetNames(typeof(T)).Select(FormatEnumName).ToArray();
         T[] values = (T[])Enum.GetValues(typeof(T));
 
         int index = Array.IndexOf(values, selectedEnum);
@@ -1874,7 +1874,7 @@ public class UgcEquipmentExporter : EditorWindow
         return values[index];
     }
 
-    private static string Transform(string input)
+    private static string FormatEnumName(string input)
     {
         if (string.IsNullOrEmpty(input))
         {
