@@ -432,8 +432,6 @@ public class UgcEquipmentExporter : EditorWindow
                 if ((e.type == EventType.ScrollWheel)
                     || (e.type == EventType.MouseDrag && e.button == 1 && e.control))
                 {
-                    Vector3 dir = m_camera.transform.position - m_controlObj.transform.position;
-
                     float deltaY = e.delta.y * m_zoomSpeed;
                     if (deltaY != 0.0f)
                     {
@@ -982,7 +980,7 @@ public class UgcEquipmentExporter : EditorWindow
         m = System.Text.RegularExpressions.Regex.Match(line, @"(^\s*\""UGC_HEAD_FLAG\""\s*:\s*)(true|false)(.*)");
         if (m.Success)
         {
-            line = m.Groups[1] + "\"" + (0).ToString() + "\"" + m.Groups[3];
+            line = m.Groups[1] + "\"0\"" + m.Groups[3];
             return line;
         }
 
@@ -999,12 +997,11 @@ public class UgcEquipmentExporter : EditorWindow
     {
         m_thumbnailSelectedTex = null;
 
-        var p = m_thumbnailPath;
-        string exportPath = p.Replace(Application.dataPath, "Assets");
+        string assetPath = m_thumbnailPath.Replace(Application.dataPath, "Assets");
 
-        if (File.Exists(p))
+        if (File.Exists(m_thumbnailPath))
         {
-            m_thumbnailSelectedTex = AssetDatabase.LoadAssetAtPath<Texture>(exportPath);
+            m_thumbnailSelectedTex = AssetDatabase.LoadAssetAtPath<Texture>(assetPath);
         }
     }
 
@@ -1299,8 +1296,7 @@ public class UgcEquipmentExporter : EditorWindow
         if (source == null)
         {
             sb.Append("Error:FBX not found" + "\n");
-            result = false;
-            return result;
+            return false;
         }
 
         int materialCount = 0, polygonCount = 0;
@@ -1379,8 +1375,7 @@ public class UgcEquipmentExporter : EditorWindow
         if (tex == null)
         {
             sb.Append("Error:Texture not found" + "\n");
-            result = false;
-            return result;
+            return false;
         }
 
         if ((tex.width > MAX_TEXTURE_SIZE) || (tex.height > MAX_TEXTURE_SIZE))
@@ -2135,14 +2130,8 @@ public class UgcEquipmentExporter : EditorWindow
         bool isGun = type == UgcEquipmentMetadata.WeaponTypes.gun;
         bool needsBothArms = false;
         bool needsBothLegs = false;
-        
-        if (!isGun && !needsBothArms)
-        {
-            needsBothLegs = false;
-        }
         bool needsLarge = false;
 
-            
         MotionType[] list;
         if (isGun)
         {
